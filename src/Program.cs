@@ -12,8 +12,8 @@ namespace AMDRyzenMasterDriverCmd
         static void Main(string[] args)
         {
             // Exit status is printed in the finally block from this value: 0 prints "status: Ok",
-            // anything else prints "status: failed". The process exit code itself is never set
-            // from it.
+            // anything else prints "status: failed". The process exit code is set only when an
+            // exception is caught.
             int nRetValue = -1;
             string strErrorExitCode = string.Empty;
             string strDriverUtilityPath = string.Empty;
@@ -124,9 +124,12 @@ namespace AMDRyzenMasterDriverCmd
                     nRetValue = 1;
                 }
             }
-            catch
+            catch (Exception pException)
             {
-                // Any exception becomes a failure; the finally block still prints the status.
+                // Any exception becomes a failure: its message is printed, the process exits with
+                // code 1, and the finally block still prints the status.
+                Console.WriteLine(pException.Message);
+                Environment.ExitCode = 1;
                 nRetValue = -1;
                 return;
             }

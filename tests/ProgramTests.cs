@@ -12,6 +12,7 @@ namespace AMDRyzenMasterDriverCmd.Tests
     {
         private const string strAmdIdentifier = "AMD64 Family 25 Model 33 Stepping 2, AuthenticAMD";
         private readonly string strScriptPath = Path.Combine(AppContext.BaseDirectory, "DriverUtility.bat");
+        private int nExitCode;
 
         /// <summary>
         /// Puts a fresh copy of the stand-in script beside the program, with no driver installed.
@@ -23,9 +24,9 @@ namespace AMDRyzenMasterDriverCmd.Tests
         }
 
         /// <summary>
-        /// Runs the program with the given processor identifier and arguments and returns its standard output.
+        /// Runs the program with the given processor identifier and arguments, keeps its exit code and returns its standard output.
         /// </summary>
-        private static string Run(string strIdentifier, string strArguments)
+        private string Run(string strIdentifier, string strArguments)
         {
             ProcessStartInfo pStartInfo = new ProcessStartInfo("dotnet", "AMDRyzenMasterDriverCmd.dll " + strArguments)
             {
@@ -37,6 +38,7 @@ namespace AMDRyzenMasterDriverCmd.Tests
             {
                 string strOutput = pProcess.StandardOutput.ReadToEnd();
                 pProcess.WaitForExit();
+                nExitCode = pProcess.ExitCode;
                 return strOutput;
             }
         }
@@ -77,6 +79,16 @@ namespace AMDRyzenMasterDriverCmd.Tests
         {
             File.Delete(strScriptPath);
             Assert.Equal(strScriptPath + " is not exist." + Environment.NewLine + "status: failed" + Environment.NewLine, Run(strAmdIdentifier, "-i"));
+        }
+
+        [Fact]
+        public void ScriptThatCannotStartPrintsReasonAndExitsWithFailure()
+        {
+            File.SetUnixFileMode(strScriptPath, UnixFileMode.UserRead | UnixFileMode.UserWrite);
+            string strOutput = Run(strAmdIdentifier, "-i");
+            Assert.Contains(strScriptPath, strOutput);
+            Assert.EndsWith("status: failed" + Environment.NewLine, strOutput);
+            Assert.Equal(1, nExitCode);
         }
 
         [Fact]
