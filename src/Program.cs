@@ -15,7 +15,7 @@ namespace AMDRyzenMasterDriverCmd
             // anything else prints "status: failed". The process exit code is set only when an
             // exception is caught.
             int nRetValue = -1;
-            string strErrorExitCode = string.Empty;
+            string strArguments = string.Empty;
             string strDriverUtilityPath = string.Empty;
             uint cpuid = 0;
             ProcessorVendors processorVendor = ProcessorVendors.Unknow;
@@ -82,11 +82,11 @@ namespace AMDRyzenMasterDriverCmd
 
                     if (driverOption.Install == true)
                     {
-                        strErrorExitCode = "-i";
+                        strArguments = "-i";
                     }
                     else if (driverOption.Uninstall == true)
                     {
-                        strErrorExitCode = "-u";
+                        strArguments = "-u";
                     }
 
                     strDriverUtilityPath = Path.Combine(pWorkingDirectory.ExeDirectory, "DriverUtility.bat");
@@ -104,7 +104,7 @@ namespace AMDRyzenMasterDriverCmd
                     };
                     
                     // The chosen flag is passed to the script as its argument.
-                    appProcessRedirection.Start(false, strErrorExitCode, out strStdOutput, out strStdError);
+                    appProcessRedirection.Start(false, strArguments, out strStdOutput, out strStdError);
 
                     if (!string.IsNullOrEmpty(strStdOutput) && !string.IsNullOrWhiteSpace(strStdOutput))
                     {
